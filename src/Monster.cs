@@ -2007,7 +2007,9 @@ namespace Assets.Scripts
 			Minion_vampire_common_bat_form,
 			Minion_vampire_lord,
 			Skeleton_wizard_blue,
-			Summoned_skeleton_wizard_red
+			Summoned_skeleton_wizard_red,
+			Worm,
+			Canibal
 		}
 
 		public enum TypeOfWalking

@@ -1,0 +1,8 @@
+namespace Assets.Scripts
+{
+	public static class Bank
+	{
+		// Tells the bank screen to rebuild its offers.
+		public static bool RefreshIsNeeded;
+	}
+}
