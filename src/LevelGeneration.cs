@@ -26,6 +26,7 @@ namespace Assets.Scripts
 		private static readonly AudioClip[] BonesSounds = { new AudioClip("bones_hit") };
 		private static readonly AudioClip[] DeathSounds = { new AudioClip("monster_death") };
 		private static readonly AudioClip[] CastSounds = { new AudioClip("monster_cast") };
+		private static readonly AudioClip[] SummonSounds = { new AudioClip("summon") };
 
 		// The prefab values of each monster: only the fields that differ from Monster's defaults.
 		private static readonly Dictionary<T, Action<Monster>> Prefabs = new Dictionary<T, Action<Monster>>
@@ -41,7 +42,7 @@ namespace Assets.Scripts
 			{ T.Tutorial_skeleton_warrior, m => Stats(m, 10, 1, 1, W.Zigzag, 0.3f, 0f) },
 			{ T.Tutorial_skeleton_warrior_moving, m => Stats(m, 10, 1, 1, W.ZigzagWithRandomDirection, 0.3f, 20f) },
 			{ T.Skeleton_wizard_red, m => { Stats(m, 15, 6, 6, W.Zigzag, 0.3f, 0f); Caster(m, S.SummonSkullRed, 5f, 0.5f); } },
-			{ T.Summoned_skull_red, m => { Stats(m, 3, 3, 0, W.RandomZigzag, 0.8f, 30f); m.SpawningTime = 0.3f; m.SpawnEffects = new[] { Effect.TypeOfEffect.Summon_red_medium }; m.SpawnEffectsCount = new[] { 3 }; } },
+			{ T.Summoned_skull_red, m => { Stats(m, 3, 3, 0, W.RandomZigzag, 0.8f, 30f); m.SpawningTime = 0.3f; m.SpawnEffects = new[] { Effect.TypeOfEffect.Summon_red_medium }; m.SpawnEffectsCount = new[] { 3 }; m.SpawnSound = SummonSounds; } },
 			{ T.Summoned_skull_elite_red, m => Stats(m, 6, 5, 0, W.RandomZigzag, 0.9f, 30f) },
 			{ T.None, m => { } },
 			{ T.Ooze_bone, m => Stats(m, 15, 6, 4, W.Sin, 0.4f, 0f, 3f, 0.4f) },

@@ -13,7 +13,7 @@ namespace Assets.Scripts
 			new[] { 30f, 30f, 0f, 0f, 0f, 6f, 0.4f, 1f, 10f, 3f, 0f },
 			new[] { 5f, 5f, 3f, 0f, 0f, 6f, 0.4f, 1f, 0f, 3f, 15f },
 			new[] { 4f, 0f, 0f, 0f, 1f, 2f, 1f, 0f, 0f, 5f, 20f },
-			new[] { 5f, 0f, 0f, 0.5f, 0f, 0.5f, 1.2f, 0f, 0f, 4f, 20f },
+			new[] { 5f, 0f, 0f, 2f, 0f, 0.5f, 1.2f, 0f, 0f, 4f, 20f },
 			new[] { 50f, 100f, 0f, 0f, 0f, 10f, 0.5f, 1.5f, 20f, 2f, 30f }
 		};
 

@@ -37,7 +37,7 @@ namespace Tests
 			Player.GameGold = 0;
 			Tutorial.ObjectiveProgress = 0;
 			Main.CurrentTutorialStep = Tutorial.TutorialSteps.FireballShow;
-			Main.CurrentLevel = 5;
+			Main.CurrentLevel = 6;
 			Main.CurrentWaveNumber = 2;
 			Main.CurrentMaximumWaves = 3;
 			Main.GameState = Main.State.Gameplay;
