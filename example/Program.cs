@@ -66,7 +66,8 @@ while ((line = Console.ReadLine()) != null)
 	}
 	foreach (var spell in Main.Spells)
 	{
-		Console.WriteLine("  " + spell.name + " " + (Vector2)spell.transform.position);
+		Console.WriteLine(string.Format(culture, "  {0} {1} damage {2:0.##}", spell.name,
+			(Vector2)spell.transform.position, spell.GetComponent<Spell>().Damage));
 	}
 	// The texts on the screen, shadows left out.
 	foreach (var text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
