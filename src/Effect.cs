@@ -19,13 +19,10 @@ namespace Assets.Scripts
 			}
 			var effectObject = new GameObject(type.ToString());
 			effectObject.transform.position = position;
+			var sprite = effectObject.AddComponent<tk2dSprite>();
 			if (frozen)
 			{
-				effectObject.AddComponent<tk2dSprite>().color = FrozenColor;
-			}
-			else
-			{
-				effectObject.AddComponent<tk2dSprite>();
+				sprite.color = FrozenColor;
 			}
 			var effect = effectObject.AddComponent<Effect>();
 			effect.Speed = speed;

@@ -55,11 +55,15 @@ namespace UnityEngine
 			// As Unity's serializer does, null public arrays and lists become empty before Awake.
 			foreach (var field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
-				if (field.GetValue(component) == null && field.FieldType.IsArray)
+				if (field.GetValue(component) != null)
+				{
+					continue;
+				}
+				if (field.FieldType.IsArray)
 				{
 					field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
 				}
-				else if (field.GetValue(component) == null && typeof(IList).IsAssignableFrom(field.FieldType))
+				else if (typeof(IList).IsAssignableFrom(field.FieldType))
 				{
 					field.SetValue(component, Activator.CreateInstance(field.FieldType));
 				}
