@@ -1340,7 +1340,7 @@ namespace Assets.Scripts
 
 		private void StopCasting()
 		{
-			_blocking = 0f;
+			_casting = 0f;
 			if (SpellType == MonsterSpell.SpellType.MagicShield)
 			{
 				DisableMagicShield();

@@ -151,6 +151,16 @@ namespace Tests
 			Assert.Equal(Monster.AnimationNameMove, warrior.Animator.CurrentClip);
 			Assert.Equal(Monster.AnimationNameMove, king.Animator.CurrentClip);
 			Assert.False(king._paralyzed);
+
+			// A stagger that outlasts the cast goes on after the cast ends.
+			king.BlockingTime = 1f;
+			king.CastSpell(false, false);
+			king.DealDamage(1f, Spell.TypesOfSpell.Fireball, false, false);
+			Run(0.6f);
+			Assert.Equal(Monster.AnimationNameBlock, king.Animator.CurrentClip);
+			Assert.True(king._paralyzed);
+			Run(0.5f);
+			Assert.Equal(Monster.AnimationNameMove, king.Animator.CurrentClip);
 		}
 
 		[Fact]
