@@ -1018,7 +1018,7 @@ namespace Assets.Scripts
 					LevelGeneration.CreateMonster(TypeOfMonster.Summoned_bat_bloody,
 						_transform.position + (new Vector3(-0.2f, 0f, 0)));
 					LevelGeneration.CreateMonster(TypeOfMonster.Summoned_bat_bloody,
-						_transform.position + (new Vector3(GoldRandomInterval, 0f, 0)));
+						_transform.position + (new Vector3(0.2f, 0f, 0)));
 					var coord = new Vector2();
 					float distance = 0f;
 					while (distance < 2f)
@@ -1570,7 +1570,7 @@ namespace Assets.Scripts
 
 					// Gold varies by plus or minus 20 percent and is rounded up. Example: 10 gives
 					// 8 to 12.
-					DropGold(Mathf.CeilToInt(Gold*Random.Range(0.8f,1.2f)), true);
+					DropGold(Mathf.CeilToInt(Gold*Random.Range(1f - GoldRandomInterval,1f + GoldRandomInterval)), true);
 
 					if (Main.CurrentLevel == 0)
 					{
