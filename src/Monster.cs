@@ -1797,13 +1797,13 @@ namespace Assets.Scripts
 								koef2 = 1;
 							}
 							float winPosY = 1f;
-							float monPosY = Camera.main.WorldToScreenPoint(other.transform.position).y /
+							float spellPosY = Camera.main.WorldToScreenPoint(other.transform.position).y /
 							                Screen.height;
 							float wallPosY = Camera.main.WorldToScreenPoint(
 								Main.PlayerFort.transform.FindChild("Wall").position).y / Screen.height;
 							// The push fades from 1 at the wall to 0 at the top of the screen.
 							// Example: wall 0.2 and spell 0.6 give 1 - 0.4/0.8 = 0.5.
-							koef = 1 - (monPosY - wallPosY) / (winPosY - wallPosY);
+							koef = 1 - (spellPosY - wallPosY) / (winPosY - wallPosY);
 							if (koef > 1)
 							{
 								koef = 1;
